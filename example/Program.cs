@@ -13,6 +13,7 @@ public static class Program
 
 	public static Camera MainCamera;
 	public static SoundManager Sound;
+	public static GameObject TestAdsButton;
 	private static float adShownAt;
 	private static bool iosLoaded;
 
@@ -107,7 +108,8 @@ public static class Program
 		version.AddComponent<UILabel>();
 		version.AddComponent<UIVersion>();
 
-		new GameObject("UITestAds").AddComponent<UITestAds>();
+		TestAdsButton = new GameObject("UITestAds");
+		TestAdsButton.AddComponent<UITestAds>();
 	}
 
 	/// <summary>Runs frames for that much game time, or until the game quits, closing each ad a few seconds after it shows.</summary>
