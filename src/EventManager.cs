@@ -143,7 +143,7 @@ public static class EventManager
 	/// SaveMe's listeners take no arguments, so the flag is not passed on.
 	/// </summary>
 	public static event EventHandler SaveMe;
-	public static void OnSaveMe (bool paid) { raise(SaveMe, EventArgs.Empty); }
+	public static void OnSaveMe (bool value) { raise(SaveMe, EventArgs.Empty); }
 
 	private static void raise (EventHandler handler, EventArgs e)
 	{
