@@ -108,8 +108,8 @@ public class AdsManager : MonoBehaviour, MobusiMediationDelegate
 		yield return new WaitForSeconds(1);
 		if (PremiumAdLoaded)
 		{
-			showingAd = true;
 			PremiumAd();
+			showingAd = true;
 		}
 		else
 		{
@@ -121,10 +121,9 @@ public class AdsManager : MonoBehaviour, MobusiMediationDelegate
 	{
 		yield return new WaitForSeconds(0);
 		var carouselView = FindObjectOfType<CarouselPromotionsViewController>();
-		var cam = carouselView.transform.Find("UI Root/CarouselView").GetComponent<Camera>();
-		cam.enabled = false;
 		if (carouselView != null)
 		{
+			var cam = carouselView.transform.Find("UI Root/CarouselView").GetComponent<Camera>();
 			cam.enabled = false;
 			carouselView.ShowIfMustShowOnStart(shown => 
 				{
@@ -146,7 +145,6 @@ public class AdsManager : MonoBehaviour, MobusiMediationDelegate
 		}
 		else
 		{
-			cam.enabled = false;
 			carouselEnded = true;
 			PremiumAd();
 		}
@@ -162,6 +160,7 @@ public class AdsManager : MonoBehaviour, MobusiMediationDelegate
 	/// Waits for banner to be loaded for 30 seconds maximum.
 	/// </summary>
 	IEnumerator WaitForBanner(){
+		currentBannerWaitTime = 0f;
 		// Polls once a second, then shows the banner zone even if it never became ready within the
 		// timeout.
 		while (!MobusiMediation.isBannerReady () && (currentBannerWaitTime <= bannerTimeOut)) {
@@ -320,7 +319,7 @@ public class AdsManager : MonoBehaviour, MobusiMediationDelegate
 				BannerRect = aux;
 				lastBannerRect = aux;
 			}
-			if (!IsShowed)
+			if (IsShowed)
 			{
 				BannerRect = lastBannerRect;
 				ChangeCamerasRect (BannerRect);
@@ -404,7 +403,7 @@ public class AdsManager : MonoBehaviour, MobusiMediationDelegate
 			if (Database.LoadSound ()) {
 				EventManager.OnUnpauseAudioListener ();
 			}
-			MobusiMediation.FetchInterstitialAd ();
+			MobusiMediation.FetchRewardedVideoAd ();
 			showingAd = false;
 			break;
 		}

@@ -12,10 +12,16 @@ public class AdsTests : Launch
 		get { return UnityEngine.Object.FindObjectOfType<AdsManager>(); }
 	}
 
-	[Fact]
-	public void StartUpShowsTheFirstInterstitialThenStartsGameCenterAndTheBanner()
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void StartUpShowsTheFirstInterstitialThenStartsGameCenterAndTheBanner(bool carousel)
 	{
 		Start("android");
+		if (!carousel)
+		{
+			UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<CarouselPromotionsViewController>().gameObject);
+		}
 		Program.Run(8f);
 		AssertLoggedInOrder("main-menu_ftue", "firstAd OnShow", "firstAd OnClose", "initGameCenterManager", ":banner OnShow");
 		Assert.Equal(75f / 1920, Program.MainCamera.rect.y);
@@ -75,6 +81,18 @@ public class AdsTests : Launch
 	}
 
 	[Fact]
+	public void AFirstInterstitialClosedQuicklyBlocksNoLaterOne()
+	{
+		Start("android");
+		Program.Run(1f);
+		UnityPlugin.close();
+		Program.Run(7f);
+		EventManager.OnEndRace();
+		Program.Run(1f);
+		Assert.Contains("score-menu OnShow", Log);
+	}
+
+	[Fact]
 	public void NoInterstitialIsShownWithNoAdsSaved()
 	{
 		Directory.CreateDirectory(SaveFolder);
@@ -126,13 +144,14 @@ public class AdsTests : Launch
 	}
 
 	[Fact]
-	public void AVideoNotReadyIsFetchedAndReported()
+	public void AClosedVideoIsFetchedAgainAndOneNotReadyIsFetchedAndReported()
 	{
 		Start("android");
 		Program.Run(8f);
 		AdsManager.ShowIncentiviced("save-me");
 		Program.Run(5f);
-		Assert.False(MobusiMediation.isRewardedVideoReady());
+		Assert.True(MobusiMediation.isRewardedVideoReady());
+		AdsManager.ShowIncentiviced("save-me");
 		AdsManager.ShowIncentiviced("save-me");
 		Assert.Contains("Video not available", Log);
 		Assert.True(MobusiMediation.isRewardedVideoReady());
