@@ -11,7 +11,7 @@ public class MobusiGameObject : MonoBehaviour
     /// <summary>
     /// Holds AdEvent objects until CheckQueue removes them one at a time.
     /// </summary>
-    public Queue adEvents = new Queue();
+    public Queue adEvents = Queue.Synchronized(new Queue());
     private AdEvent e;
     private MobusiMediationAndroid mobusiInstance;
 
