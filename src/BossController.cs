@@ -17,6 +17,13 @@ public sealed class BossController : GameplayEventController
 		EventManager.SpawnBoss += spawnBossHandler;	
 		EventManager.BossReady += bossReadyHandler;
 	}
+
+	private void OnDestroy ()
+	{
+		EventManager.InitBoss -= initHandler;
+		EventManager.SpawnBoss -= spawnBossHandler;
+		EventManager.BossReady -= bossReadyHandler;
+	}
 	
 	private void spawnBossHandler (object sender, SpawnBossEventArgs e)
 	{
