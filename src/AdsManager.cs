@@ -225,8 +225,8 @@ public class AdsManager : MonoBehaviour, MobusiMediationDelegate
 		// Works out the diagonal in inches. For example, 1536x2048 at 264 dpi is about 9.7 in, so
 		// it counts as a tablet. If Screen.dpi reports 0, the float division gives infinity and
 		// the device also counts as a tablet.
-		float yInches = Screen.width / screenDPI;
-		float xInches = Screen.height / screenDPI;
+		float xInches = Screen.width / screenDPI;
+		float yInches = Screen.height / screenDPI;
 		float screenSizeInches = Mathf.Sqrt(Mathf.Pow(xInches, 2) + Mathf.Pow(yInches, 2));
 		return screenSizeInches >= 6.5;
 	}
@@ -304,20 +304,15 @@ public class AdsManager : MonoBehaviour, MobusiMediationDelegate
 		{
 		case MobusiMediation.AdTypes.BANNER:
 			Debug.Log(  "MobusiMediation : banner loaded");
-			Rect aux;
 			if(isTablet())
 			{					
 				Debug.Log ("MobusiMediation : isTablet");
-				aux = new Rect(0, 0, 0, AdsManager.bannerHeightTablet);
-				BannerRect = aux;
-				lastBannerRect = aux;
+				BannerRect = lastBannerRect = new Rect(0, 0, 0, bannerHeightTablet);
 			}
 			else
 			{
 				Debug.Log ("MobusiMediation : isPhone");
-				aux = new Rect(0, 0, 0, AdsManager.bannerHeightPhone);
-				BannerRect = aux;
-				lastBannerRect = aux;
+				BannerRect = lastBannerRect = new Rect(0, 0, 0, bannerHeightPhone);
 			}
 			if (IsShowed)
 			{
@@ -370,7 +365,7 @@ public class AdsManager : MonoBehaviour, MobusiMediationDelegate
 			// Both rects are cleared so a later ShowBannerAd does not leave room for a banner that
 			// failed.
 			lastBannerRect = BannerRect = new Rect (0, 0, 0, 0);
-			AdsManager.ChangeCamerasRect(BannerRect);
+			ChangeCamerasRect(BannerRect);
 			break;
 		}
 	}
