@@ -42,14 +42,14 @@ public class AppEventHandler : MonoBehaviour
 
 		// The object is created inactive so the analytics fields are set before the component's
 		// Awake runs on SetActive(true).
-		GameObject imageGameObject = new GameObject ("AnalyticsObject");
-		imageGameObject.SetActive (false);
-		googleAnalytics = imageGameObject.AddComponent<GoogleAnalyticsV3> ();
+		GameObject analyticsGameObject = new GameObject ("AnalyticsObject");
+		analyticsGameObject.SetActive (false);
+		googleAnalytics = analyticsGameObject.AddComponent<GoogleAnalyticsV3> ();
 		googleAnalytics.IOSTrackingCode = googleAnalytics.androidTrackingCode = AppEventHandlerData.Instance.AnalyticsTrackingCode;
 		googleAnalytics.productName = AppEventHandlerData.Instance.GameName;
 		googleAnalytics.bundleIdentifier = AppEventHandlerData.Instance.BundleId;
 		googleAnalytics.bundleVersion = AppEventHandlerData.Instance.BundleVersion;
-		imageGameObject.SetActive (true);
+		analyticsGameObject.SetActive (true);
 
 		InitOneAudience ();
 	}
@@ -71,9 +71,8 @@ public class AppEventHandler : MonoBehaviour
 	}
 
 	void InitOneAudience(){
-		if (AppEventHandler.isiOSorAndroid) {
-			OneAudienceUnity _oneAudience = GetComponent<OneAudienceUnity>();
-			_oneAudience.init ("YOUR_ONEAUDIENCE_APP_KEY");
+		if (isiOSorAndroid) {
+			GetComponent<OneAudienceUnity>().init ("YOUR_ONEAUDIENCE_APP_KEY");
 		}
 	}
 
@@ -109,7 +108,7 @@ public class AppEventHandler : MonoBehaviour
 	void Start()
 	{
 		initPurchases ();
-		if (AppEventHandler.isiOSorAndroid) {
+		if (isiOSorAndroid) {
 			Bridge.StartSessionGoogleAnalytics(googleAnalytics);
 		}
 		
