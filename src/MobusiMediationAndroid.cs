@@ -22,13 +22,13 @@ public class MobusiGameObject : MonoBehaviour
     /// </summary>
     public static MobusiGameObject GetInstance(MobusiMediationAndroid mobusiInstance)
     {
-        var test = FindObjectOfType<MobusiGameObject>();
+        var instance = FindObjectOfType<MobusiGameObject>();
 
-        if (test == null)
+        if (instance == null)
         {
             var go = new GameObject(string.Empty);
 
-            test = go.AddComponent<MobusiGameObject>();
+            instance = go.AddComponent<MobusiGameObject>();
 
             // Kept out of the hierarchy and out of builds. DontDestroyOnLoad keeps the queue alive
             // across scene changes.
@@ -37,9 +37,9 @@ public class MobusiGameObject : MonoBehaviour
             DontDestroyOnLoad(go);
         }
 
-        test.mobusiInstance = mobusiInstance;
+        instance.mobusiInstance = mobusiInstance;
 
-        return test;
+        return instance;
     }
 
     private void Start()
@@ -150,17 +150,17 @@ public class MobusiMediationAndroid : MobusiMediationObject
 
     public void SetLogging(bool status)
     {
-        activity.Call("runOnUiThread", new AndroidJavaRunnable((() => { gate.CallStatic("setLogging", status); })));
+        activity.Call("runOnUiThread", new AndroidJavaRunnable(() => { gate.CallStatic("setLogging", status); }));
     }
 
     public void InitTest(string appId)
     {
-        activity.Call("runOnUiThread", new AndroidJavaRunnable((() => { gate.CallStatic("initTest", activity, appId); })));
+        activity.Call("runOnUiThread", new AndroidJavaRunnable(() => { gate.CallStatic("initTest", activity, appId); }));
     }
 
     public void Hide()
     {
-        activity.Call("runOnUiThread", new AndroidJavaRunnable((() => { gate.CallStatic("hide", activity); })));
+        activity.Call("runOnUiThread", new AndroidJavaRunnable(() => { gate.CallStatic("hide", activity); }));
     }
 
     /// <summary>
@@ -169,22 +169,22 @@ public class MobusiMediationAndroid : MobusiMediationObject
     /// </summary>
     public void FetchBannerAd()
     {
-        activity.Call("runOnUiThread", new AndroidJavaRunnable((() => { gate.CallStatic("fetch", activity, 0); })));
+        activity.Call("runOnUiThread", new AndroidJavaRunnable(() => { gate.CallStatic("fetch", activity, 0); }));
     }
 
     public void FetchInterstitialAd()
     {
-        activity.Call("runOnUiThread", new AndroidJavaRunnable((() => { gate.CallStatic("fetch", activity, 1); })));
+        activity.Call("runOnUiThread", new AndroidJavaRunnable(() => { gate.CallStatic("fetch", activity, 1); }));
     }
 
     public void FetchVideoAd()
     {
-        activity.Call("runOnUiThread", new AndroidJavaRunnable((() => { gate.CallStatic("fetch", activity, 2); })));
+        activity.Call("runOnUiThread", new AndroidJavaRunnable(() => { gate.CallStatic("fetch", activity, 2); }));
     }
 
     public void FetchRewardedVideoAd()
     {
-        activity.Call("runOnUiThread", new AndroidJavaRunnable((() => { gate.CallStatic("fetch", activity, 3); })));
+        activity.Call("runOnUiThread", new AndroidJavaRunnable(() => { gate.CallStatic("fetch", activity, 3); }));
     }
 
     /// <summary>
@@ -250,12 +250,12 @@ public class MobusiMediationAndroid : MobusiMediationObject
     /// </summary>
     class MobusiMediationListener : AndroidJavaProxy
     {
-        private MobusiGameObject delegateObject;
+        private MobusiGameObject mobusiGameObject;
 
-        public MobusiMediationListener(MobusiGameObject del) : base(
+        public MobusiMediationListener(MobusiGameObject mobusiGameObject) : base(
             "com.mobusi.mediationlayer.plugin.unity.UnityPlugin$UnityPluginListener")
         {
-            delegateObject = del;
+            this.mobusiGameObject = mobusiGameObject;
         }
 
         void onInit(bool state)
@@ -265,21 +265,21 @@ public class MobusiMediationAndroid : MobusiMediationObject
         void onMediationTypeLoad(int type)
         {
             Debug.Log("Android onMediationLoaded");
-            delegateObject.adEvents.Enqueue(new MobusiGameObject.AdEvent(MobusiGameObject.AdStates.AdLoaded, (MobusiMediation.AdTypes) type,
+            mobusiGameObject.adEvents.Enqueue(new MobusiGameObject.AdEvent(MobusiGameObject.AdStates.AdLoaded, (MobusiMediation.AdTypes) type,
                 null, null));
         }
 
         void onClose(int type, string name, string extra)
         {
             Debug.Log("Android onClose");
-            delegateObject.adEvents.Enqueue(new MobusiGameObject.AdEvent(MobusiGameObject.AdStates.AdClosed, (MobusiMediation.AdTypes) type,
+            mobusiGameObject.adEvents.Enqueue(new MobusiGameObject.AdEvent(MobusiGameObject.AdStates.AdClosed, (MobusiMediation.AdTypes) type,
                 name, extra));
         }
 
         void onClick(int type, string name, string extra)
         {
             Debug.Log("Android onClick");
-            delegateObject.adEvents.Enqueue(new MobusiGameObject.AdEvent(MobusiGameObject.AdStates.AdCliked, (MobusiMediation.AdTypes) type,
+            mobusiGameObject.adEvents.Enqueue(new MobusiGameObject.AdEvent(MobusiGameObject.AdStates.AdCliked, (MobusiMediation.AdTypes) type,
                 name, extra));
         }
 
@@ -287,7 +287,7 @@ public class MobusiMediationAndroid : MobusiMediationObject
         {
             Debug.Log("Android onError");
             // The error description is stored in the provider field.
-            delegateObject.adEvents.Enqueue(new MobusiGameObject.AdEvent(MobusiGameObject.AdStates.AdFailed, (MobusiMediation.AdTypes) type,
+            mobusiGameObject.adEvents.Enqueue(new MobusiGameObject.AdEvent(MobusiGameObject.AdStates.AdFailed, (MobusiMediation.AdTypes) type,
                 description, extra));
         }
 
@@ -297,14 +297,14 @@ public class MobusiMediationAndroid : MobusiMediationObject
             // bannerSize changes as soon as the Java callback runs, up to 0.1 s before the queued
             // OnShow reaches the delegate.
             MobusiMediation.bannerSize = new Vector2(width, height);
-            delegateObject.adEvents.Enqueue(new MobusiGameObject.AdEvent(MobusiGameObject.AdStates.AdShowed,
+            mobusiGameObject.adEvents.Enqueue(new MobusiGameObject.AdEvent(MobusiGameObject.AdStates.AdShowed,
                 (MobusiMediation.AdTypes) type, name, extra));
         }
 
         void onReward(int type, string name, string extra)
         {
             Debug.Log("Android onReward");
-            delegateObject.adEvents.Enqueue(new MobusiGameObject.AdEvent(MobusiGameObject.AdStates.AdReward,
+            mobusiGameObject.adEvents.Enqueue(new MobusiGameObject.AdEvent(MobusiGameObject.AdStates.AdReward,
                 (MobusiMediation.AdTypes) type, name, extra));
         }
     }
