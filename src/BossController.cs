@@ -40,20 +40,20 @@ public sealed class BossController : GameplayEventController
 	
 	protected override void nearEvent ()
 	{
-		state = GameplayEventController.State.Near;		
+		state = State.Near;		
 		EventManager.OnNearBeginBoss ();				
 	}
 	
 	protected override void prepareEvent ()
 	{
-		state = GameplayEventController.State.Preparing;
+		state = State.Preparing;
 		EventManager.OnPrepareBoss ();	
 		prepareT = GameplayData.RaceTime;
 	}
 	
 	protected override void beginEvent ()
 	{
-		state = GameplayEventController.State.Running;
+		state = State.Running;
 		// Blocks win and lose checks in run until BossReady calls playBoss.
 		approachingPlayer = true;
 		EventManager.OnBeginBoss ();
