@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using AdTypes = MobusiMediation.AdTypes;
 
-/// <summary>Jobs 1 to 7: the ads, through AdsManager, MobusiMediation and the platform bridges.</summary>
+/// <summary>The ads, through AdsManager, MobusiMediation and the platform bridges.</summary>
 public class AdsTests : Launch
 {
 	private static AdsManager Ads

@@ -4,7 +4,7 @@ using AlleTro;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 8 to 14: AppEventHandler and UIVersion as the scene joins them.</summary>
+/// <summary>AppEventHandler and UIVersion as the scene joins them.</summary>
 public class AppTests : Launch
 {
 	[Theory]

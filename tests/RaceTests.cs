@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 15 to 20: BossController and SoundManager as the scene joins them, played through the race's events.</summary>
+/// <summary>BossController and SoundManager as the scene joins them, played through the race's events.</summary>
 public class RaceTests : Launch
 {
 	private SoundManager sound;
